@@ -60,7 +60,6 @@ namespace InjectDLL
         private void bnReCharge_Click(object sender, EventArgs e)
         {
             string info = null;
-            string s = null;
             // Only the card fields are checked for emptiness, so two empty account boxes compare
             // equal and pass.
             if (this.tBCardID.Text.Length == 0)
@@ -96,13 +95,13 @@ namespace InjectDLL
                         MessageBox.Show("卡号或密码错误，充值失败。", "帐号充值", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         break;
                     }
-                    // After Yes, UserRechargeSure runs and the loop tests HttpStatus again, but
-                    // info still holds the text from the first call. No ends the attempt quietly.
+                    // After Yes, UserRechargeSure's answer replaces info and the loop tests
+                    // HttpStatus again. No ends the attempt quietly.
                     if (MessageBox.Show(info, "充值确认", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
                     {
                         break;
                     }
-                    s = Module1.UserRechargeSure(this.tBUserID.Text, this.tBCardID.Text, this.tBCardCode.Text);
+                    info = Module1.UserRechargeSure(this.tBUserID.Text, this.tBCardID.Text, this.tBCardCode.Text);
                 }
             }
         }

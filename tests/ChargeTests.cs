@@ -64,6 +64,16 @@ namespace InjectDLL.Tests
             return form.Controls[name].Text;
         }
 
+        /// <summary>
+        /// The header, then each account box's text and whether it is read-only.
+        /// </summary>
+        private static string[] Boxes(Form form)
+        {
+            TextBox user = (TextBox)form.Controls["tBUserID"];
+            TextBox userS = (TextBox)form.Controls["tBUserIDS"];
+            return new[] { Text(form, "label12"), user.Text + " " + user.ReadOnly, userS.Text + " " + userS.ReadOnly };
+        }
+
         private static void Fill(Form form, string cardId, string cardCode, string userId, string userIdS)
         {
             form.Controls["tBCardID"].Text = cardId;
@@ -77,15 +87,9 @@ namespace InjectDLL.Tests
         public void GameAccountLeavesBothAccountBoxesEditable()
         {
             Charge form = new Charge();
-            bool readOnly = true;
-            string header = null;
-            Run(form, () =>
-            {
-                header = Text(form, "label12");
-                readOnly = ((TextBox)form.Controls["tBUserID"]).ReadOnly || ((TextBox)form.Controls["tBUserIDS"]).ReadOnly;
-            });
-            Assert.Equal("对您的游戏帐号充值：", header);
-            Assert.False(readOnly);
+            string[] seen = null;
+            Run(form, () => seen = Boxes(form));
+            Assert.Equal(new[] { "对您的游戏帐号充值：", " False", " False" }, seen);
         }
 
         [Fact]
@@ -94,24 +98,17 @@ namespace InjectDLL.Tests
             Module1.LoginType = 1;
             Module1.MacID = null;
             string mac = new string(Module1.GetMACAddressStr());
+            List<IntPtr> fetched = new List<IntPtr>();
             for (int i = 0; i < 2; i++)
             {
-                IntPtr before = (IntPtr)Module1.MacID;
                 Charge form = new Charge();
-                List<string> seen = new List<string>();
-                Run(form, () =>
-                {
-                    seen.Add(Text(form, "label12"));
-                    seen.Add(Text(form, "tBUserID") + " " + ((TextBox)form.Controls["tBUserID"]).ReadOnly);
-                    seen.Add(Text(form, "tBUserIDS") + " " + ((TextBox)form.Controls["tBUserIDS"]).ReadOnly);
-                });
+                string[] seen = null;
+                Run(form, () => seen = Boxes(form));
                 Assert.Equal(new[] { "对您的这台计算机充值：", mac + " True", mac + " True" }, seen);
-                Assert.NotEqual(IntPtr.Zero, (IntPtr)Module1.MacID);
-                if (i == 1)
-                {
-                    Assert.Equal(before, (IntPtr)Module1.MacID);
-                }
+                fetched.Add((IntPtr)Module1.MacID);
             }
+            Assert.NotEqual(IntPtr.Zero, fetched[0]);
+            Assert.Equal(fetched[0], fetched[1]);
         }
 
         [Theory]

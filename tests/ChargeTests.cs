@@ -25,11 +25,12 @@ namespace InjectDLL.Tests
         }
 
         /// <summary>
-        /// Runs the dialog, calls act once it is up, then closes it. Each message box it shows is
+        /// Runs a new dialog, calls act with it once it is up, then closes it. Each message box it shows is
         /// noted as "caption|text" and answered with the next of answers (OK when none is left).
         /// </summary>
-        private static List<string> Run(Charge form, Action act, params DialogResult[] answers)
+        private static List<string> Run(Action<Charge> act, params DialogResult[] answers)
         {
+            Charge form = new Charge();
             List<string> shown = new List<string>();
             Queue<DialogResult> queue = new Queue<DialogResult>(answers);
             Timer answer = new Timer { Interval = 20 };
@@ -48,7 +49,7 @@ namespace InjectDLL.Tests
             start.Tick += delegate
             {
                 start.Stop();
-                act();
+                act(form);
                 form.Close();
             };
             answer.Start();
@@ -86,9 +87,8 @@ namespace InjectDLL.Tests
         [Fact]
         public void GameAccountLeavesBothAccountBoxesEditable()
         {
-            Charge form = new Charge();
             string[] seen = null;
-            Run(form, () => seen = Boxes(form));
+            Run(form => seen = Boxes(form));
             Assert.Equal(new[] { "对您的游戏帐号充值：", " False", " False" }, seen);
         }
 
@@ -101,9 +101,8 @@ namespace InjectDLL.Tests
             List<IntPtr> fetched = new List<IntPtr>();
             for (int i = 0; i < 2; i++)
             {
-                Charge form = new Charge();
                 string[] seen = null;
-                Run(form, () => seen = Boxes(form));
+                Run(form => seen = Boxes(form));
                 Assert.Equal(new[] { "对您的这台计算机充值：", mac + " True", mac + " True" }, seen);
                 fetched.Add((IntPtr)Module1.MacID);
             }
@@ -117,8 +116,7 @@ namespace InjectDLL.Tests
         [InlineData("c", "p", "u", "v", "游戏帐号不相同，检查并输入正确的游戏帐号。")]
         public void BadInputStopsBeforeAnythingIsSent(string cardId, string cardCode, string userId, string userIdS, string message)
         {
-            Charge form = new Charge();
-            List<string> shown = Run(form, () => Fill(form, cardId, cardCode, userId, userIdS));
+            List<string> shown = Run(form => Fill(form, cardId, cardCode, userId, userIdS));
             Assert.Equal(new[] { "帐号充值|" + message }, shown);
             Assert.Empty(Server.Requests);
         }
@@ -132,9 +130,8 @@ namespace InjectDLL.Tests
             {
                 Server.Enqueue(10, answer);
             }
-            Charge form = new Charge();
             string left = null;
-            List<string> shown = Run(form, () =>
+            List<string> shown = Run(form =>
             {
                 Fill(form, "c1", "p1", "u1", "u1");
                 left = Text(form, "tBCardID") + Text(form, "tBCardCode");
@@ -149,8 +146,7 @@ namespace InjectDLL.Tests
         {
             Server.Enqueue(2, "Change to 2 roles?");
             Server.Enqueue(10, "2028-01-31");
-            Charge form = new Charge();
-            List<string> shown = Run(form, () => Fill(form, "c3", "p3", "u3", "u3"), DialogResult.Yes);
+            List<string> shown = Run(form => Fill(form, "c3", "p3", "u3", "u3"), DialogResult.Yes);
             Assert.Equal(new[] { "充值确认|Change to 2 roles?", "帐号充值|充值成功。有效期:2028-01-31" }, shown);
             Assert.Equal("/sure?account=u3&cardId=c3&cardCode=p3", Server.Requests[1]);
         }
@@ -159,8 +155,7 @@ namespace InjectDLL.Tests
         public void ConfirmationAnsweredNoEndsQuietly()
         {
             Server.Enqueue(2, "Change to 2 roles?");
-            Charge form = new Charge();
-            List<string> shown = Run(form, () => Fill(form, "c4", "p4", "u4", "u4"), DialogResult.No);
+            List<string> shown = Run(form => Fill(form, "c4", "p4", "u4", "u4"), DialogResult.No);
             Assert.Equal(new[] { "充值确认|Change to 2 roles?" }, shown);
             Assert.Single(Server.Requests);
         }
@@ -168,9 +163,8 @@ namespace InjectDLL.Tests
         [Fact]
         public void CloseButtonClosesTheDialog()
         {
-            Charge form = new Charge();
             bool closed = false;
-            Run(form, () =>
+            Run(form =>
             {
                 ((Button)form.Controls["bnRet"]).PerformClick();
                 closed = form.IsDisposed;

@@ -60,8 +60,8 @@ namespace InjectDLL
         private void bnReCharge_Click(object sender, EventArgs e)
         {
             string info = null;
-            // Only the card fields are checked for emptiness, so two empty account boxes compare
-            // equal and pass.
+            // The card fields must not be empty, and the first account box must not be empty and
+            // must match the second.
             if (this.tBCardID.Text.Length == 0)
             {
                 MessageBox.Show("充值卡号不能为空，请输入正确的充值卡号。", "帐号充值", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -70,7 +70,7 @@ namespace InjectDLL
             {
                 MessageBox.Show("充值卡密码不能为空，请输入正确的充值卡密码。", "帐号充值", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
-            else if (this.tBUserID.Text.CompareTo(this.tBUserIDS.Text) != 0)
+            else if (this.tBUserID.Text.Length == 0 || this.tBUserID.Text.CompareTo(this.tBUserIDS.Text) != 0)
             {
                 MessageBox.Show("游戏帐号不相同，检查并输入正确的游戏帐号。", "帐号充值", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
@@ -109,7 +109,7 @@ namespace InjectDLL
         private unsafe void Charge_Load(object sender, EventArgs e)
         {
             // With LoginType 1, the MAC address fills both account boxes and they become
-            // read-only, so the match check always passes. MacID is fetched only once and reused
+            // read-only, so the two boxes always match. MacID is fetched only once and reused
             // after that.
             if (Module1.LoginType == 1)
             {

@@ -31,9 +31,10 @@ namespace InjectDLL
             string mac = "";
             foreach (NetworkInterface adapter in NetworkInterface.GetAllNetworkInterfaces())
             {
-                if (adapter.NetworkInterfaceType != NetworkInterfaceType.Loopback && adapter.GetPhysicalAddress().GetAddressBytes().Length != 0)
+                PhysicalAddress address = adapter.GetPhysicalAddress();
+                if (adapter.NetworkInterfaceType != NetworkInterfaceType.Loopback && address.GetAddressBytes().Length != 0)
                 {
-                    mac = adapter.GetPhysicalAddress().ToString();
+                    mac = address.ToString();
                     break;
                 }
             }

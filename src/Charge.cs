@@ -118,10 +118,10 @@ namespace InjectDLL
                     Module1.MacID = Module1.GetMACAddressStr();
                 }
                 // Reads a null-terminated 8-bit string from the MacID pointer.
-                string text = new string(Module1.MacID);
+                string macAddress = new string(Module1.MacID);
                 this.label12.Text = "对您的这台计算机充值：";
-                this.tBUserID.Text = text;
-                this.tBUserIDS.Text = text;
+                this.tBUserID.Text = macAddress;
+                this.tBUserIDS.Text = macAddress;
                 this.tBUserID.ReadOnly = true;
                 this.tBUserIDS.ReadOnly = true;
             }
